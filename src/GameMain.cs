@@ -176,6 +176,8 @@ namespace ZenroTia
 
         private void CelebrateEnding()
         {
+            Model.instance.bgm.Stop();
+            StartCoroutine(GotoHomeScene("Ending"));
         }
 
         private void OnPlayerFinishedSelectReward()
@@ -221,7 +223,7 @@ namespace ZenroTia
         /// Fades out and tears down systems and events before loading Home, so nothing from this
         /// run keeps firing into the new scene.
         /// </summary>
-        IEnumerator GotoHomeScene()
+        IEnumerator GotoHomeScene(string sceneName = "Home")
         {
             yield return Model.instance.cameraEffect.FadeOut();
             Model.instance.mainCamera.enabled = false;
@@ -238,7 +240,7 @@ namespace ZenroTia
 
             yield return null;
 
-            AsyncOperation operation = SceneManager.LoadSceneAsync("Home");
+            AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName);
             while (operation.isDone == false)
             {
                 yield return null;

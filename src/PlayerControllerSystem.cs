@@ -308,6 +308,7 @@ namespace ZenroTia
 
         public void SetActiveUI(bool enable)
         {
+            Model.instance.gameEvent.onSetActiveMonsterHP.Invoke(enable);
             playerStaminaUI.gameObject.SetActive(enable);
             dragReleaseUI.gameObject.SetActive(enable);
             Vector3 playerPosition = GetPlayerPosition();

@@ -1,0 +1,50 @@
+namespace ZenroTia
+{
+    using System;
+    using UnityEngine;
+
+    /// <summary>
+    /// Moves its own transform toward the target given to SetMovementVector at speed units per
+    /// second; MoveSystem calls Move each frame while isMoving holds.
+    /// </summary>
+    public class AMoveComponent : MonoBehaviour
+    {
+        public float speed = 10f;
+
+        [NonSerialized] public Actor owner;
+        [NonSerialized] public Transform moveTransform;
+        [NonSerialized] public bool isMoving;
+
+        private Vector3 targetPosition;
+
+        private void Awake()
+        {
+            moveTransform = transform;
+        }
+
+        public void SetMovementVector(Vector3 target)
+        {
+            targetPosition = target;
+            isMoving = true;
+        }
+
+        public void Move()
+        {
+            Vector3 difference = targetPosition - moveTransform.position;
+            float step = speed * Time.deltaTime;
+            if (difference.magnitude <= step)
+            {
+                moveTransform.position = targetPosition;
+                isMoving = false;
+                return;
+            }
+
+            moveTransform.position += difference.normalized * step;
+        }
+
+        public void Stop()
+        {
+            isMoving = false;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace ZenroTia
+{
+    using UnityEngine;
+
+    /// <summary>
+    /// Added and summed by ArmorBreakBuff.
+    /// </summary>
+    public class ArmorBreakComponent : MonoBehaviour
+    {
+        [System.NonSerialized] public float armorBreakPower;
+    }
+}

@@ -1,0 +1,23 @@
+namespace ZenroTia
+{
+    using System;
+    using UnityEngine;
+
+    /// <summary>
+    /// Makes the monster's health bar as its child, so the bar follows the monster.
+    /// </summary>
+    public class MonsterHPUIComponent : MonoBehaviour
+    {
+        public MonsterHPUI hpUIPrefab;
+        public Vector3 offsetLocation = new Vector3(0, 3f, 0);
+
+        [NonSerialized] public MonsterHPUI hPUIInstance;
+
+        public MonsterHPUI CreateHPUI()
+        {
+            hPUIInstance = Instantiate(hpUIPrefab, transform);
+            hPUIInstance.transform.localPosition = offsetLocation;
+            return hPUIInstance;
+        }
+    }
+}
