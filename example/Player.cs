@@ -135,10 +135,15 @@ namespace ZenroTia
         }
 
         /// <summary>
-        /// The active objects that take pointer events, in the order of their making.
+        /// The active objects that take pointer events, in the order of their making; none while
+        /// no camera is on, since pointer events reach objects through the camera.
         /// </summary>
         public static List<GameObject> Pointables()
         {
+            if (!UnityEngine.Object.FindObjectsOfType<Camera>().Any(c => c.isActiveAndEnabled))
+            {
+                return new List<GameObject>();
+            }
             return UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
                 .Where(b => b is IEventSystemHandler && b.isActiveAndEnabled)
                 .Select(b => b.gameObject).Distinct().ToList();

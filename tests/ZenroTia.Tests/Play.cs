@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -26,15 +27,55 @@ namespace ZenroTia.Tests
         }
 
         /// <summary>
-        /// Ends what a test before left running and starts from the given scene with no save.
+        /// Ends what a test before left running and deletes the save.
         /// </summary>
-        public static void Begin(params string[] args)
+        public static void Fresh()
         {
             Application.Quit();
             Model.instance = null;
             SaveData.DeleteSaveData();
             exceptions.Clear();
+        }
+
+        /// <summary>
+        /// A new run of the program from the given scene, with the save as it is.
+        /// </summary>
+        public static void Begin(params string[] args)
+        {
+            Application.Quit();
+            Model.instance = null;
+            exceptions.Clear();
             Player.Begin(args);
+        }
+
+        /// <summary>
+        /// The name that the start's commands take for that object: NAME or NAME#k.
+        /// </summary>
+        public static string NameOf(GameObject target)
+        {
+            var same = Player.Pointables().FindAll(g => g.name == target.name);
+            int index = same.IndexOf(target);
+            Assert.True(index >= 0, target.name + " takes no pointer events");
+            return index == 0 ? target.name : target.name + "#" + (index + 1);
+        }
+
+        public static void Click(GameObject target) => Command("click " + NameOf(target));
+
+        public static bool Shown(string name) => Player.Find(name) != null;
+
+        /// <summary>
+        /// The text shown on the active object of that name, or null.
+        /// </summary>
+        public static string Text(string name)
+        {
+            foreach (var text in Object.FindObjectsOfType<TMPro.TextMeshPro>())
+            {
+                if (text.isActiveAndEnabled && text.name == name)
+                {
+                    return text.text;
+                }
+            }
+            return null;
         }
 
         public static void Command(string line)
