@@ -136,7 +136,8 @@ namespace ZenroTia
 
         /// <summary>
         /// The active objects that take pointer events, in the order of their making; none while
-        /// no camera is on, since pointer events reach objects through the camera.
+        /// no camera is on, since pointer events reach objects through the camera and its rays, which
+        /// only meet objects with an enabled collider.
         /// </summary>
         public static List<GameObject> Pointables()
         {
@@ -145,7 +146,7 @@ namespace ZenroTia
                 return new List<GameObject>();
             }
             return UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
-                .Where(b => b is IEventSystemHandler && b.isActiveAndEnabled)
+                .Where(b => b is IEventSystemHandler && b.isActiveAndEnabled && b.GetComponents<Collider>().Any(c => c.enabled))
                 .Select(b => b.gameObject).Distinct().ToList();
         }
 

@@ -661,8 +661,8 @@ namespace ZenroTia
 
         public AttackActor OnUnitSpawnAttack(UnitActor owner, GameObject attackPrefab, Vector3 position, Vector3 targetPositon, float skillSpeed)
         {     
-            // Returns null once attackAble is false. Callers such as SetupDamageWithOwner check
-            // for null, but the split and splash paths do not.
+            // Returns null once attackAble is false; SetupDamageWithOwner and
+            // SetupDamageWithOtherAttack check for null.
             if(!attackAble)
                 return null;
 
@@ -756,7 +756,7 @@ namespace ZenroTia
 
         private void SetupDamageWithOtherAttack(AttackActor origin,AttackActor target)
         {
-            if(origin == null)
+            if(origin == null || target == null)
                 return;
 
             target.damage = origin.damage;

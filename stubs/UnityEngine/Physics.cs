@@ -146,18 +146,25 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Whether the segment crosses an active collider on a layer in the mask.
+        /// Whether the segment crosses an active collider on a layer in the mask; as in Unity, a
+        /// collider that holds the start point is not met.
         /// </summary>
         public static bool Linecast(Vector3 start, Vector3 end, int layerMask)
         {
             foreach (var collider in ActiveColliders())
             {
-                if ((layerMask & (1 << collider.gameObject.layer)) != 0 && SegmentHitsBox(start, end, collider.Min, collider.Max))
+                if ((layerMask & (1 << collider.gameObject.layer)) != 0 && !Inside(start, collider) && SegmentHitsBox(start, end, collider.Min, collider.Max))
                 {
                     return true;
                 }
             }
             return false;
+        }
+
+        static bool Inside(Vector3 point, Collider collider)
+        {
+            Vector3 min = collider.Min, max = collider.Max;
+            return min.x < point.x && point.x < max.x && min.y < point.y && point.y < max.y && min.z < point.z && point.z < max.z;
         }
 
         static bool SegmentHitsBox(Vector3 start, Vector3 end, Vector3 min, Vector3 max)
