@@ -79,6 +79,8 @@ namespace UnityEngine
 
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
 
+        internal static void UnloadAll() => loaded.Clear();
+
         static Object LoadAsset(string path)
         {
             var key = Key(path);

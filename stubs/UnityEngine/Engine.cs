@@ -389,7 +389,8 @@ namespace UnityEngine
         public static void RunFrame(float deltaTime) => Engine.RunFrame(deltaTime);
 
         /// <summary>
-        /// Sends OnApplicationQuit to every woken behaviour, then destroys every object.
+        /// Sends OnApplicationQuit to every woken behaviour, then destroys every object and lets
+        /// go of the loaded assets, as the end of the program does.
         /// </summary>
         public static void Quit()
         {
@@ -405,6 +406,7 @@ namespace UnityEngine
                 Engine.DestroyNow(gameObject);
             }
             Engine.destroyQueue.Clear();
+            Resources.UnloadAll();
         }
     }
 }

@@ -3,23 +3,29 @@ using Xunit;
 
 namespace ZenroTia.Tests
 {
-    public class SaveTests
+    public static class Saves
     {
-        static SaveData Load()
+        /// <summary>
+        /// Runs SaveData's loading routine to its end.
+        /// </summary>
+        public static SaveData LoadSaveDataNow(this SaveData saveData)
         {
-            var saveData = new SaveData();
             IEnumerator routine = saveData.LoadSaveData();
             while (routine.MoveNext())
             {
             }
             return saveData;
         }
+    }
+
+    public class SaveTests
+    {
 
         [Fact]
         public void GoldUnlocksAndFirstPlaySurviveAFreshLoad()
         {
             SaveData.DeleteSaveData();
-            var saved = Load();
+            var saved = new SaveData().LoadSaveDataNow();
             Assert.True(saved.isFirstPlay);
             Assert.Equal(100, saved.gold);
             saved.OnUsedGold(40);
@@ -27,7 +33,7 @@ namespace ZenroTia.Tests
             saved.OnSelectedStartBuff(2);
             saved.OnPlayedTutorial();
 
-            var loaded = Load();
+            var loaded = new SaveData().LoadSaveDataNow();
             Assert.Equal(60, loaded.gold);
             Assert.True(loaded.IsSkillUnlocked(3));
             Assert.True(loaded.IsSkillUnlocked(0));
