@@ -146,8 +146,23 @@ namespace ZenroTia
                 return new List<GameObject>();
             }
             return UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
-                .Where(b => b is IEventSystemHandler && b.isActiveAndEnabled && b.GetComponents<Collider>().Any(c => c.enabled))
+                .Where(b => b is IEventSystemHandler && Shown(b) && b.GetComponents<Collider>().Any(c => c.enabled))
                 .Select(b => b.gameObject).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// Active, enabled, and not scaled to nothing by itself or a parent.
+        /// </summary>
+        public static bool Shown(Behaviour behaviour)
+        {
+            for (var t = behaviour.transform; t != null; t = t.parent)
+            {
+                if (t.localScale == Vector3.zero)
+                {
+                    return false;
+                }
+            }
+            return behaviour.isActiveAndEnabled;
         }
 
         static void Look()
@@ -158,9 +173,9 @@ namespace ZenroTia
             }
             foreach (var text in UnityEngine.Object.FindObjectsOfType<TextMeshPro>())
             {
-                if (text.isActiveAndEnabled && text.text.Length > 0)
+                if (Shown(text) && text.text.Length > 0)
                 {
-                    Console.WriteLine($"text {text.name}: {text.text}");
+                    Console.WriteLine($"text {text.name} at {text.transform.position}: {text.text}");
                 }
             }
         }

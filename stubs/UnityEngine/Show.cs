@@ -115,16 +115,35 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Keeps the state it was told to play; nothing is animated.
+    /// Keeps the state it was told to play; nothing is animated, but a state named in hidingStates
+    /// stands for a clip that ends with the object scaled to nothing, until another state plays.
     /// </summary>
     public class Animator : Behaviour
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public float speed = 1;
+        public string[] hidingStates = new string[0];
+        Vector3 shownScale;
+        bool hidden;
         public string stateName { get; private set; } = string.Empty;
 
-        public void Play(string stateName) => this.stateName = stateName;
-        public void Play(string stateName, int layer, float normalizedTime) => this.stateName = stateName;
+        public void Play(string stateName)
+        {
+            this.stateName = stateName;
+            bool hide = Array.IndexOf(hidingStates, stateName) >= 0;
+            if (hide && !hidden)
+            {
+                shownScale = transform.localScale;
+                transform.localScale = Vector3.zero;
+            }
+            else if (!hide && hidden)
+            {
+                transform.localScale = shownScale;
+            }
+            hidden = hide;
+        }
+
+        public void Play(string stateName, int layer, float normalizedTime) => Play(stateName);
         public void SetFloat(string name, float value) => floats[name] = value;
         public float GetFloat(string name) => floats.TryGetValue(name, out var value) ? value : 0;
     }

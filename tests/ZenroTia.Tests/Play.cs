@@ -124,7 +124,7 @@ namespace ZenroTia.Tests
         {
             foreach (var text in Object.FindObjectsOfType<TMPro.TextMeshPro>())
             {
-                if (text.isActiveAndEnabled && text.name == name)
+                if (Player.Shown(text) && text.name == name)
                 {
                     return text.text;
                 }
