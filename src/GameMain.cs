@@ -220,8 +220,8 @@ namespace ZenroTia
         }
 
         /// <summary>
-        /// Fades out and tears down systems and events before loading Home, so nothing from this
-        /// run keeps firing into the new scene.
+        /// Fades out and tears down systems and events before loading Home (or the Ending), so
+        /// nothing from this run keeps firing into the new scene.
         /// </summary>
         IEnumerator GotoHomeScene(string sceneName = "Home")
         {
