@@ -498,7 +498,7 @@ namespace ZenroTia
             batlteComponent.damage = Mathf.Max(batlteComponent.damage, attackComponent.damage);
             // periodCount is never reset here, so a repeat hit adds to the remaining lifetime and
             // does not restart it.
-            batlteComponent.period += attackComponent.damage;
+            batlteComponent.period += attackComponent.period;
             //frequency
             batlteComponent.frequency = Mathf.Min(attackComponent.frequency, batlteComponent.frequency);
             //update owner

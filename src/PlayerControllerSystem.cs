@@ -324,10 +324,10 @@ namespace ZenroTia
             int skillNumberRow1 = Mathf.Min(currentPlayerSkillNumber, maxSkillNumberPerRow);
             int skillNumberRow2 = Mathf.Max(currentPlayerSkillNumber - maxSkillNumberPerRow, 0);
             // Worked example with spacing 6: three skills gives 3/2*(-6) = -6, so icons sit at -6,
-            // 0 and 6. Four skills gives (1+2)*(-3) = -9, so icons sit at -9, -3, 3 and 9. Integer
-            // division is what keeps both rows symmetric about the player.
-            float firstSkillX1 = isCenter1 ? skillNumberRow1 / 2 * (-distanceBetweenSkillIcon) : (1 + skillNumberRow1 / 2) * (-distanceBetweenSkillIcon / 2);
-            float firstSkillX2 = isCenter2 ? skillNumberRow2 / 2 * (-distanceBetweenSkillIcon) : (1 + skillNumberRow2 / 2) * (-distanceBetweenSkillIcon / 2);
+            // 0 and 6. Four skills gives (4-1)*(-3) = -9, so icons sit at -9, -3, 3 and 9, and two
+            // give -3 and 3, so both rows stay symmetric about the player.
+            float firstSkillX1 = isCenter1 ? skillNumberRow1 / 2 * (-distanceBetweenSkillIcon) : (skillNumberRow1 - 1) * (-distanceBetweenSkillIcon / 2);
+            float firstSkillX2 = isCenter2 ? skillNumberRow2 / 2 * (-distanceBetweenSkillIcon) : (skillNumberRow2 - 1) * (-distanceBetweenSkillIcon / 2);
             for (int i = 0; i < currentPlayerSkillNumber; i ++)
             {
                 if (enable)
