@@ -193,7 +193,7 @@ namespace UnityEngine
             if (type == typeof(Vector3) || type == typeof(Vector2))
             {
                 var v = new Vector3((float?)node["x"] ?? 0, (float?)node["y"] ?? 0, (float?)node["z"] ?? 0);
-                return type == typeof(Vector2) ? (object)(Vector2)v : v;
+                return type == typeof(Vector2) ? (object)new Vector2(v.x, v.y) : v;
             }
             if (type == typeof(Color))
             {

@@ -165,16 +165,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
 
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            var result = new List<T>(GetComponents<T>());
-            foreach (var child in transform.children)
-            {
-                result.AddRange(child.gameObject.GetComponentsInChildren<T>());
-            }
-            return result.ToArray();
-        }
     }
 
     public class Component : Object
@@ -193,7 +183,6 @@ namespace UnityEngine
         public T GetComponent<T>() => owner.GetComponent<T>();
         public Component GetComponent(Type type) => owner.GetComponent(type);
         public T[] GetComponents<T>() => owner.GetComponents<T>();
-        public T[] GetComponentsInChildren<T>() => owner.GetComponentsInChildren<T>();
     }
 
     public class Behaviour : Component
@@ -231,12 +220,6 @@ namespace UnityEngine
         public Transform root => parentTransform == null ? this : parentTransform.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-
-        public Quaternion localRotation
-        {
-            get => rotation;
-            set => rotation = value;
-        }
 
         public Vector3 position
         {

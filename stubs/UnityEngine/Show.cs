@@ -120,7 +120,6 @@ namespace UnityEngine
     /// </summary>
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public float speed = 1;
         public string[] hidingStates = new string[0];
         Vector3 shownScale;
@@ -144,8 +143,9 @@ namespace UnityEngine
         }
 
         public void Play(string stateName, int layer, float normalizedTime) => Play(stateName);
-        public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out var value) ? value : 0;
+        public void SetFloat(string name, float value)
+        {
+        }
     }
 
     public class AudioClip : Object
