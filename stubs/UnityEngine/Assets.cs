@@ -320,7 +320,7 @@ namespace UnityEngine
         static GameObject CopyTree(GameObject source, Dictionary<Object, Object> map)
         {
             var copy = new GameObject(source.name);
-            copy.SetActive(false);
+            copy.ActivateQuietly(false);
             copy.layer = source.layer;
             map[source] = copy;
             map[source.transform] = copy.transform;

@@ -316,9 +316,10 @@ namespace UnityEngine
                 catch (Exception e)
                 {
                     Engine.Log(e.ToString(), LogType.Exception);
-                    moved = false;
                     stack.Clear();
-                    stack.Push(top);
+                    done = true;
+                    Engine.coroutines.Remove(this);
+                    return;
                 }
                 if (stopped)
                 {
