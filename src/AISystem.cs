@@ -25,13 +25,13 @@ namespace ZenroTia
         WaitForSeconds unitWait;
 
         /// <summary>
-        /// onGameOver is never subscribed here, so isGameOver stays false unless OnGameOver is
-        /// called from elsewhere.
+        /// OnGameOver listens to onGameOvering, after which monsters pick no more actions.
         /// </summary>
         public AISystem()
         {
             Model.instance.gameEvent.onActorTakingTurn.AddListener(OnMonsterMakeTurn);
             Model.instance.gameEvent.onUnitTakeDamage.AddListener(OnUnitTakeDamage);
+            Model.instance.gameEvent.onGameOvering.AddListener(OnGameOver);
             unitWait = new WaitForSeconds(unitWaitPeriod);
         }
 
@@ -267,6 +267,7 @@ namespace ZenroTia
         {
             Model.instance.gameEvent.onActorTakingTurn.RemoveListener(OnMonsterMakeTurn);
             Model.instance.gameEvent.onUnitTakeDamage.RemoveListener(OnUnitTakeDamage);
+            Model.instance.gameEvent.onGameOvering.RemoveListener(OnGameOver);
 
             base.Destructor();
         }

@@ -5,7 +5,9 @@ namespace ZenroTia
 
     /// <summary>
     /// Moves its own transform toward the target given to SetMovementVector at speed units per
-    /// second; MoveSystem calls Move each frame while isMoving holds.
+    /// second; MoveSystem calls Move each frame while isMoving holds. A move also ends when the
+    /// arena's clamp has held the unit short of its target, so that it got no nearer since the
+    /// last step.
     /// </summary>
     public class AMoveComponent : MonoBehaviour
     {
@@ -16,6 +18,7 @@ namespace ZenroTia
         [NonSerialized] public bool isMoving;
 
         private Vector3 targetPosition;
+        private float lastDistance;
 
         private void Awake()
         {
@@ -25,6 +28,7 @@ namespace ZenroTia
         public void SetMovementVector(Vector3 target)
         {
             targetPosition = target;
+            lastDistance = float.MaxValue;
             isMoving = true;
         }
 
@@ -39,6 +43,13 @@ namespace ZenroTia
                 return;
             }
 
+            if (difference.magnitude >= lastDistance)
+            {
+                isMoving = false;
+                return;
+            }
+
+            lastDistance = difference.magnitude;
             moveTransform.position += difference.normalized * step;
         }
 

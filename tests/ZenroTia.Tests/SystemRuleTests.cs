@@ -57,12 +57,16 @@ namespace ZenroTia.Tests
         {
             var moves = new MoveSystem();
             var unit = Rules.Unit("Player", UnitType.Player, new Vector3(0, 0, 5));
+            var finished = new List<Actor>();
+            events.onActorFinishedAction.AddListener(finished.Add);
             events.onUnitMove.Invoke(unit.moveComponent, new Vector3(30, 0, -20));
             Step(moves, 100);
             Assert.Equal(new Vector3(10, 0, 0), unit.transform.position);
+            Assert.Single(finished);
             events.onUnitMove.Invoke(unit.moveComponent, new Vector3(-40, 0, 90));
             Step(moves, 100);
             Assert.Equal(new Vector3(-10, 0, 60), unit.transform.position);
+            Assert.Equal(2, finished.Count);
         }
 
         [Fact]
