@@ -35,21 +35,22 @@ namespace ZenroTia
         public void Move()
         {
             Vector3 difference = targetPosition - moveTransform.position;
+            float distance = difference.magnitude;
             float step = speed * Time.deltaTime;
-            if (difference.magnitude <= step)
+            if (distance <= step)
             {
                 moveTransform.position = targetPosition;
                 isMoving = false;
                 return;
             }
 
-            if (difference.magnitude >= lastDistance)
+            if (distance >= lastDistance)
             {
                 isMoving = false;
                 return;
             }
 
-            lastDistance = difference.magnitude;
+            lastDistance = distance;
             moveTransform.position += difference.normalized * step;
         }
 
