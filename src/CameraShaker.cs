@@ -35,9 +35,10 @@ namespace ZenroTia{
                 shakePeriod -= Time.deltaTime;
                 yield return null;
             }
+            shakeStrength = 0;
             cachedTransform.localPosition = Vector3.zero;
-            yield return null;
             isShaking = false;
+            yield return null;
         }
 
     }

@@ -87,6 +87,7 @@ namespace ZenroTia
             onUnitActiveSkill.Clear();
             onUnitCreateShadowClone.Clear();
             onGameObjectTriggered.Clear();
+            onSpawnEffect.Clear();
             onUnitHeal.Clear();
             onUnitAddBUff.Clear();
             onUnitRemoveBuff.Clear();
@@ -101,6 +102,9 @@ namespace ZenroTia
             onUnitCrit.Clear();
             onRegisterAutoHideObject.Clear();
             onAttackSplited.Clear();
+            onSplashAttack.Clear();
+            onAddGoldChance.Clear();
+            onAddHeartChance.Clear();
             onActorTakingTurn.Clear();
             onActorFinishedAction.Clear();
 

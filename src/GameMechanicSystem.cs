@@ -214,8 +214,7 @@ namespace ZenroTia
         }
 
         /// <summary>
-        /// Buffs removed here stay in the system's updateBuffList and in the unit's updateBuffList,
-        /// and updateBuffNumber is not changed.
+        /// Buffs removed here also leave the system's updateBuffList and the unit's updateBuffList.
         /// </summary>
         private void OnUnitRemoveAllBuff(UnitActor unit)
         {
@@ -224,14 +223,20 @@ namespace ZenroTia
             {
                 unit.buffComponent.buffList[i].OnRemoveFrom(unit);
                 unit.buffComponent.buffList[i].Destructor();
+                updateBuffList.Remove(unit.buffComponent.buffList[i] as IUpdate);
             }
             // The list is cleared only after every buff has had OnRemoveFrom and Destructor, so
             // buff callbacks still see the full list.
             unit.buffComponent.buffList.Clear();
+            unit.buffComponent.updateBuffList.Clear();
+            updateBuffNumber = updateBuffList.Count;
         }
 
         private void OnUnitDirectDirectDamage(UnitActor damageTaker, float _damage)
         {
+            // A dead unit takes no more ticks; a tick that kills runs the death, split and onUnitDie.
+            if (damageTaker.IsDeath())
+                return;
             DamageData data;
             data = new DamageData();
             data.totalDamage = _damage;
@@ -239,6 +244,12 @@ namespace ZenroTia
             //calculate
             int actualDamage = damageTaker.TakeDamage(data);
             CreateDamageText(data, actualDamage, damageTaker.cachedTransform.position);
+            if (damageTaker.IsDeath())
+            {
+                damageTaker.OnDeath();
+                TrySplitActor(damageTaker);
+                Model.instance.gameEvent.onUnitDie.Invoke(damageTaker);
+            }
         }
         /// <summary>
         /// Who is being attacked?

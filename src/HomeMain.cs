@@ -495,6 +495,11 @@ namespace ZenroTia
         {
             yield return new WaitForSeconds(uiAnimationPeriod);
 
+            // Buttons shown again during the wait stay shown.
+            if (playButton.enabled)
+            {
+                yield break;
+            }
             playButtonGameObject.SetActive(false);
             selectSkillButton.gameObject.SetActive(false);
             selectBuffButton.gameObject.SetActive(false);

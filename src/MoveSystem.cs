@@ -96,9 +96,10 @@ namespace ZenroTia
                         unit.animator.Play("Idle");
                     }
 
-                    Model.instance.gameEvent.onActorFinishedAction.Invoke(components[i].owner);
+                    Actor owner = components[i].owner;
                     components.RemoveAt(i);
                     currentMoveComponentNumber = components.Count;
+                    Model.instance.gameEvent.onActorFinishedAction.Invoke(owner);
                 }
             }
         }

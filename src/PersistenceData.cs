@@ -19,10 +19,15 @@ namespace ZenroTia
             // FileMode.Create truncates any existing file, so each save replaces the whole value.
             FileStream fileStream = new FileStream(path, FileMode.Create);
 
-			formatter.Serialize(fileStream, data);
-
-			fileStream.Close();
-			fileStream.Dispose();
+            try
+            {
+                formatter.Serialize(fileStream, data);
+            }
+            finally
+            {
+                fileStream.Close();
+                fileStream.Dispose();
+            }
             fileStream = null;
 			formatter = null;
             path = null;
@@ -54,9 +59,11 @@ namespace ZenroTia
                 {
                     out_data = defaultData;
                 }
-
-                fileStream.Close();
-                fileStream.Dispose();
+                finally
+                {
+                    fileStream.Close();
+                    fileStream.Dispose();
+                }
                 fileStream = null;
                 formatter = null;
                 path = null;

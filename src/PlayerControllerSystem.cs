@@ -510,7 +510,7 @@ namespace ZenroTia
             Vector3 equivalentPlayerPosition = GetPlayerPosition();
             // A drag on the player's own computed position hides the aimer, so Aim is never given
             // a zero-length direction.
-            if (convertedPosition == equivalentPlayerPosition)
+            if (convertedPosition == equivalentPlayerPosition + aimerOffset)
             {
                 aimer.gameObject.SetActive(false);
                 return;
@@ -580,6 +580,7 @@ namespace ZenroTia
             if (isOverrriden)
             {
                 playerManaComponent.mana = 0;
+                UpdateManaUI();
             }
         }
     

@@ -78,10 +78,9 @@ namespace ZenroTia
 
         private void OnUnitDie(UnitActor actor)
         {
-            summonedUnit.Remove(actor);
             // When the tracked list empties, the next wave is unlocked and summoning is allowed
             // again.
-            if (summonedUnit.Count <= 0)
+            if (summonedUnit.Remove(actor) && summonedUnit.Count <= 0)
             {
                 shouldSummon = true;
                 ++selectedIndex;

@@ -181,6 +181,41 @@ namespace ZenroTia.Tests
         }
 
         [Fact]
+        public void ATickThatKillsRunsTheDeathOnceAndTheDeadTakeNoMoreTicks()
+        {
+            var big = Monster("BigSlime", 11);
+            var died = new List<UnitActor>();
+            events.onUnitDie.AddListener(died.Add);
+            Hit(big, player, 10, "PlayerBigShot");
+            for (int i = 0; i < 14; i++)
+            {
+                Application.RunFrame(0.25f);
+                mechanic.OnUpdate(0.25f);
+            }
+            Assert.Equal(new[] { big }, died);
+            Assert.Equal(-1, big.hpComponent.hp);
+            Assert.Equal(2, Object.FindObjectsOfType<UnitActor>().Count(u => u.name.StartsWith("SmallSlime")));
+        }
+
+        class TickingBuff : BuffData, IUpdate
+        {
+            public int ticks;
+
+            public void OnUpdate(float deltatime) => ticks++;
+        }
+
+        [Fact]
+        public void BuffsRemovedAllAtOnceAreUpdatedNoMore()
+        {
+            events.onUnitAddBUff.Invoke(player, ScriptableObject.CreateInstance<TickingBuff>());
+            var added = (TickingBuff)player.buffComponent.buffList.Single();
+            mechanic.OnUpdate(0.1f);
+            events.onUnitRemoveAllBuff.Invoke(player);
+            mechanic.OnUpdate(0.1f);
+            Assert.Equal(1, added.ticks);
+        }
+
+        [Fact]
         public void ASplashSpawnsTheAttackersAreaShotWhereTheHitLanded()
         {
             var monster = Monster();

@@ -8,7 +8,7 @@ namespace ZenroTia.Tests
 {
     /// <summary>
     /// The rules of the turn, AI, move, drop, pool, auto hide and sound systems, each built alone
-    /// on the booted game.
+    /// on the booted game, and of the camera shake.
     /// </summary>
     public class SystemRuleTests
     {
@@ -84,6 +84,44 @@ namespace ZenroTia.Tests
             Step(moves, 2);
             Assert.Equal(new Actor[] { unit }, finished);
             Assert.Equal("Idle", unit.animator.stateName);
+        }
+
+        [Fact]
+        public void AMoveOrderedWhenTheLastOneEndsRunsAndEndsToo()
+        {
+            var moves = new MoveSystem();
+            var unit = Rules.Unit("Slime", UnitType.Monster, new Vector3(0, 0, 5));
+            var finished = new List<Actor>();
+            events.onActorFinishedAction.AddListener(actor =>
+            {
+                finished.Add(actor);
+                if (finished.Count == 1)
+                {
+                    events.onUnitMove.Invoke(unit.moveComponent, new Vector3(-3, 0, 5));
+                }
+            });
+            events.onUnitMove.Invoke(unit.moveComponent, new Vector3(3, 0, 5));
+            Step(moves, 20);
+            Assert.Equal(new Vector3(-3, 0, 5), unit.transform.position);
+            Assert.Equal(2, finished.Count);
+        }
+
+        [Fact]
+        public void AWeakShakeAfterAStrongOneKeepsItsOwnStrength()
+        {
+            var shaker = Model.instance.cameraShaker;
+            shaker.ShakeCamera(0.3f, 0.3f);
+            for (int i = 0; i < 10; i++)
+            {
+                Application.RunFrame(0.1f);
+            }
+            shaker.ShakeCamera(0.01f, 0.3f);
+            for (int i = 0; i < 3; i++)
+            {
+                Application.RunFrame(0.1f);
+                Assert.InRange(shaker.transform.localPosition.x, -0.01f, 0.01f);
+                Assert.InRange(shaker.transform.localPosition.y, -0.01f, 0.01f);
+            }
         }
 
         /// <summary>
