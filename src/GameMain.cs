@@ -113,7 +113,7 @@ namespace ZenroTia
             PlayerUnitData playerData = Model.instance.saveData.GetSelectedPlayerCharacter();
 
             GameObject characterPrefab = Resources.Load<GameObject>(playerData.prefabPath);
-            GameObject playerGameObject = GameObject.Instantiate(characterPrefab) as GameObject;
+            GameObject playerGameObject = GameObject.Instantiate(characterPrefab);
             playerGameObject.transform.position = Vector3.back * 10;
 
             UnitActor playerUnitActor = playerGameObject.GetComponent<UnitActor>();
@@ -204,7 +204,7 @@ namespace ZenroTia
         {
             Vector3 spawnPosition = stageManager.currentStage.transform.position + stageManager.currentStage.spawnGameOverOffset;
 
-            GameObject gameOverObject = GameObject.Instantiate(Model.instance.resourcesData.gameoverPrefab) as GameObject;
+            GameObject gameOverObject = GameObject.Instantiate(Model.instance.resourcesData.gameoverPrefab);
             gameOverObject.transform.position = spawnPosition;
             GameOverUI overUI = gameOverObject.GetComponent<GameOverUI>();
             overUI.gobackButton.onClicked.AddListener(OnGameOver);

@@ -186,7 +186,7 @@ namespace ZenroTia
         {
             // Each buff added is a clone, so the shared BuffData asset is never changed. Removal
             // must be given the clone held in buffList, not the source asset.
-            BuffData buff = buffData.Clone() as BuffData;
+            BuffData buff = buffData.Clone();
             if(buff is IUpdate)
             {
                 updateBuffList.Add(buff as IUpdate);
