@@ -237,8 +237,7 @@ namespace ZenroTia
             // A dead unit takes no more ticks; a tick that kills runs the death, split and onUnitDie.
             if (damageTaker.IsDeath())
                 return;
-            DamageData data;
-            data = new DamageData();
+            DamageData data = new DamageData();
             data.totalDamage = _damage;
             data.isCritical = false;
             //calculate

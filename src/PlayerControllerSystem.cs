@@ -162,8 +162,7 @@ namespace ZenroTia
         private int GetPlayerSkillRowNumber()
         {
             // This returns 2 for any count above four, and the layout only places two rows.
-            var result = playerActor.skillComponent.skillList.Count <= maxSkillNumberPerRow ? 1 : 2;
-            return result;
+            return playerActor.skillComponent.skillList.Count <= maxSkillNumberPerRow ? 1 : 2;
         }
 
         public void OnUpdate(float deltaTime)

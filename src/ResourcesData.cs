@@ -230,8 +230,7 @@ namespace ZenroTia
         /// </summary>
         IEnumerator LoadAudio()
         {
-            ResourceRequest request;
-            request = Resources.LoadAsync<AudioClip>(HomeSoundPath);
+            ResourceRequest request = Resources.LoadAsync<AudioClip>(HomeSoundPath);
             while (!request.isDone)
             {
                 yield return null;

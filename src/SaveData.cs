@@ -102,7 +102,6 @@ namespace ZenroTia
 
         public PlayerUnitData GetSelectedPlayerCharacter()
         {
-            PlayerUnitData output = null;
             var datas = Model.instance.resourcesData.playerUnitDatas;
             // Returns null when no player data matches the saved ID.
             foreach (var data in datas)
@@ -113,7 +112,7 @@ namespace ZenroTia
                 }
             }
 
-            return output;
+            return null;
         }
 
         public bool IsSkillUnlocked(int skillID)

@@ -156,8 +156,7 @@ namespace ZenroTia
 
 			// Returns null when the prefab's Actor is not a UnitActor, and PreSpawnMonster would
 			// then fail on monster.Init.
-			UnitActor unitActor = monster as UnitActor;
-			return unitActor;
+			return monster as UnitActor;
 		}
 
       public void OnMonsterAdded(Actor actor)

@@ -91,13 +91,12 @@ namespace ZenroTia{
         /// asset at that path must be a Stage, or the cast yields null and Instantiate fails.
         /// </summary>
         protected virtual IEnumerator CreateStageObject(){
-            Stage newStagePrefab = null;
             var path = Model.instance.resourcesData.LoadRandomStageDataPath(currentStageTier);
             var request = Resources.LoadAsync<Stage>(path);
             while(!request.isDone){
                 yield return null;
             }
-            newStagePrefab = request.asset as Stage;
+            Stage newStagePrefab = request.asset as Stage;
             currentStage = UnityEngine.Object.Instantiate(newStagePrefab);
             currentStage.Init();
         }
