@@ -16,7 +16,7 @@ namespace ZenroTia
 
         public bool isStarterBuff;
 
-        [Range(1, 10)]
+        [Range(1, ResourcesData.MaxTiers)]
         public int tier = 1;
 
         public GameObject buffObjectPrefab;

@@ -160,7 +160,7 @@ namespace ZenroTia
         {
             currentState = emptyState;
             // Clearing tier 10 or above ends the run instead of offering a reward.
-            if (stageManager.currentStageTier >= 10)
+            if (stageManager.currentStageTier >= ResourcesData.MaxTiers)
             {
                 CelebrateEnding();
                 return;

@@ -15,7 +15,7 @@ namespace ZenroTia
         /// <summary>
         /// Rewards match tier exactly, so a skill outside the tiers requested is never drawn.
         /// </summary>
-        [Range(1,10)]
+        [Range(1, ResourcesData.MaxTiers)]
         public int tier;
         public float defaultPower = 10;
         public float overridePower = 20;
