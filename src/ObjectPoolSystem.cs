@@ -21,26 +21,26 @@ namespace ZenroTia
         {
             // Keyed by the prefab's hash code, and the same key is what GetPoolInstanceWithID
             // expects.
-            int harsh = prefab.GetHashCode();
-            if (gameObjectPool.ContainsKey(harsh) == true)
+            int hash = prefab.GetHashCode();
+            if (gameObjectPool.ContainsKey(hash) == true)
             {
-                return GetPoolObjectWithID(harsh);
+                return GetPoolObjectWithID(hash);
             }
 
-            RegisterHarsh(harsh);
-            return PushNewInstance(prefab, harsh);
+            RegisterHash(hash);
+            return PushNewInstance(prefab, hash);
         }
 
-        private GameObject GetPoolObjectWithID(int harsh)
+        private GameObject GetPoolObjectWithID(int hash)
         {
             // Reuses the first inactive instance and turns it on; new instances stay active as
             // they are instantiated.
-            int length = gameObjectPool[harsh].Count;
+            int length = gameObjectPool[hash].Count;
             for (int i = 0; i < length; i++)
             {
-                if (gameObjectPool[harsh][i].activeSelf == false)
+                if (gameObjectPool[hash][i].activeSelf == false)
                 {
-                    GameObject target = gameObjectPool[harsh][i];
+                    GameObject target = gameObjectPool[hash][i];
                     target.SetActive(true);
                     return target;
                 }
@@ -48,26 +48,26 @@ namespace ZenroTia
 
             // When all are busy, clones the first pooled instance instead of the prefab, so it
             // copies that instance's current state.
-            return PushNewInstance(gameObjectPool[harsh][0], harsh);
+            return PushNewInstance(gameObjectPool[hash][0], hash);
         }
 
-        private GameObject ClonedFrom0Index(int harsh)
+        private GameObject ClonedFrom0Index(int hash)
         {
-            GameObject clonedObject = Object.Instantiate(gameObjectPool[harsh][0]);
+            GameObject clonedObject = Object.Instantiate(gameObjectPool[hash][0]);
             clonedObject.SetActive(true);
             return clonedObject;
         }
 
-        private void RegisterHarsh(int harsh)
+        private void RegisterHash(int hash)
         {
             List<GameObject> gameObjects = new List<GameObject>();
-            gameObjectPool.Add(harsh, gameObjects);
+            gameObjectPool.Add(hash, gameObjects);
         }
 
-        private GameObject PushNewInstance(GameObject prefab, int harsh)
+        private GameObject PushNewInstance(GameObject prefab, int hash)
         {
             GameObject gameObject = Object.Instantiate(prefab);
-            gameObjectPool[harsh].Add(gameObject);
+            gameObjectPool[hash].Add(gameObject);
             return gameObject;
         }
 

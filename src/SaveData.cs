@@ -150,12 +150,11 @@ namespace ZenroTia
         public SkillData GetCurrentSelectedSkill()
         {
             SkillData[] skillDatas = Model.instance.resourcesData.startSkillDatas;
-            // i holds the length and j is the index.
-            for (int i = skillDatas.Length, j = 0; j < i; j++)
+            for (int length = skillDatas.Length, i = 0; i < length; i++)
             {
-                if (skillDatas[j].skillID == selectedStartSkillID)
+                if (skillDatas[i].skillID == selectedStartSkillID)
                 {
-                    return skillDatas[j];
+                    return skillDatas[i];
                 }
             }
 
@@ -166,11 +165,11 @@ namespace ZenroTia
         public BuffData GetCurrentSelectedBuff()
         {
             BuffData[] buffDatas = Model.instance.resourcesData.startBuffDatas;
-            for (int i = buffDatas.Length, j = 0; j < i; j++)
+            for (int length = buffDatas.Length, i = 0; i < length; i++)
             {
-                if (buffDatas[j].buffID == selectedStartBuffID)
+                if (buffDatas[i].buffID == selectedStartBuffID)
                 {
-                    return buffDatas[j];
+                    return buffDatas[i];
                 }
             }
 

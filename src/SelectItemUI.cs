@@ -104,9 +104,9 @@ namespace ZenroTia
 
         public void SetEnableUI(bool enable)
         {
-            for (int i = itemButtonList.Count, j = 0; j < i; j++)
+            for (int length = itemButtonList.Count, i = 0; i < length; i++)
             {
-                itemButtonList[j].SetEnable(enable);
+                itemButtonList[i].SetEnable(enable);
             }
 
             this.buyButton.enabled = enable;
