@@ -141,21 +141,21 @@ namespace ZenroTia
                         // ground.
                         Vector3 movementStartPosition = unitPosition + Vector3.up;
                         Vector3 movementBack = movementStartPosition + new Vector3(0, 0, -movementRange);
-                        bool isMovementMaskHitUp = Physics.Linecast(movementStartPosition, movementBack, monsterCastMask);
-                        if (isMovementMaskHitUp == true)
+                        bool isMovementMaskHitBack = Physics.Linecast(movementStartPosition, movementBack, monsterCastMask);
+                        if (isMovementMaskHitBack == true)
                         {
                             continue;
                         }
 
                         Vector3 movementFront = movementStartPosition + new Vector3(0, 1, movementRange);
-                        bool isMovementMaskHitDown = Physics.Linecast(movementStartPosition, movementFront, monsterCastMask);
-                        if (isMovementMaskHitDown == true)
+                        bool isMovementMaskHitFront = Physics.Linecast(movementStartPosition, movementFront, monsterCastMask);
+                        if (isMovementMaskHitFront == true)
                         {
                             return i;
                         }
 
-                        AttackRangeCommponent commponent = unit.GetComponent<AttackRangeCommponent>();
-                        if (playerDistance > commponent.range)
+                        AttackRangeCommponent attackRangeComponent = unit.GetComponent<AttackRangeCommponent>();
+                        if (playerDistance > attackRangeComponent.range)
                         {
                             return i;
                         }

@@ -34,7 +34,7 @@ namespace ZenroTia
 
         private List<IUpdate> updateBuffList = new List<IUpdate>();
         private List<DamagePerSecondComponent> damagePerSecondComponents = new List<DamagePerSecondComponent>();
-        private int damagmerPersecondNumbers;
+        private int damagePerSecondNumbers;
 
         private int updateBuffNumber;
 
@@ -42,7 +42,7 @@ namespace ZenroTia
         private const string BlockText = "Blocked";
         private const string EvadeText = "Dodged";
 
-        private const float rainHiegh = 100f;
+        private const float rainHeight = 100f;
         private const float clampXPositionRange = 13.0f;
         private const float minZPositionRange = 20f;
         private const float maxZPositionRange = 62f;
@@ -148,11 +148,11 @@ namespace ZenroTia
                 updateBuffList[i].OnUpdate(deltaTime);
             }
         }
-        private void UpdateDamagePersecond(float deltatTime)
+        private void UpdateDamagePersecond(float deltaTime)
         {
             // The loop runs backwards so RemoveAt(i) does not skip the next element.
-            // damagmerPersecondNumbers must stay equal to the list count.
-            for (int i = damagmerPersecondNumbers - 1; i >= 0; i--)
+            // damagePerSecondNumbers must stay equal to the list count.
+            for (int i = damagePerSecondNumbers - 1; i >= 0; i--)
             {
                 // This reads Time.deltaTime instead of the parameter, so a caller that passes a
                 // scaled or fixed step does not change the damage over time timing.
@@ -165,9 +165,9 @@ namespace ZenroTia
                 if(damagePerSecondComponents[i].frequenceCount> damagePerSecondComponents[i].frequency)
                 {
                     damagePerSecondComponents[i].frequenceCount = 0f;
-                    // A tick deals raw damage through OnUnitDirectDirectDamage, skipping shield,
+                    // A tick deals raw damage through OnUnitDirectDamage, skipping shield,
                     // block, evade, crit and defence, and it does not check attackAble.
-                    OnUnitDirectDirectDamage(damagePerSecondComponents[i].owner, damagePerSecondComponents[i].damage);
+                    OnUnitDirectDamage(damagePerSecondComponents[i].owner, damagePerSecondComponents[i].damage);
                 }
 
                 if (damagePerSecondComponents[i].periodCount> damagePerSecondComponents[i].period)
@@ -177,7 +177,7 @@ namespace ZenroTia
                     Object.Destroy(damagePerSecondComponents[i]);
                     //pool
                     damagePerSecondComponents.RemoveAt(i);
-                    damagmerPersecondNumbers--;
+                    damagePerSecondNumbers--;
                 }
             }
         }
@@ -232,7 +232,7 @@ namespace ZenroTia
             updateBuffNumber = updateBuffList.Count;
         }
 
-        private void OnUnitDirectDirectDamage(UnitActor damageTaker, float _damage)
+        private void OnUnitDirectDamage(UnitActor damageTaker, float _damage)
         {
             // A dead unit takes no more ticks; a tick that kills runs the death, split and onUnitDie.
             if (damageTaker.IsDeath())
@@ -357,13 +357,13 @@ namespace ZenroTia
                 return;
             }
             //calculate armor break
-            ArmorBreakComponent makeArmorBreak = attacker.GetComponent<ArmorBreakComponent>();
-            if(makeArmorBreak != null)
+            ArmorBreakComponent armorBreakComponent = attacker.GetComponent<ArmorBreakComponent>();
+            if(armorBreakComponent != null)
             {
                 // A crit applies armorBreakPower once and a normal hit applies it twice.
                 // defendPower is never clamped, so it can go negative and then adds damage in the
                 // defence step.
-                float amount = data.isCritical ? makeArmorBreak.armorBreakPower : makeArmorBreak.armorBreakPower * 2;
+                float amount = data.isCritical ? armorBreakComponent.armorBreakPower : armorBreakComponent.armorBreakPower * 2;
                 damageTaker.defendComponent.defendPower -= amount;
             }
 
@@ -487,32 +487,32 @@ namespace ZenroTia
 
         private void TryPushDamagePersecondToUnit(AttackActor actor, UnitActor target)
         {
-            DamagePerSecondComponent attackComponent = actor.GetComponent<DamagePerSecondComponent>();
-            if(attackComponent == null)
+            DamagePerSecondComponent attackDamagePerSecond = actor.GetComponent<DamagePerSecondComponent>();
+            if(attackDamagePerSecond == null)
             {
                 return;
             }
 
-            DamagePerSecondComponent batlteComponent = target.GetComponent<DamagePerSecondComponent>();
+            DamagePerSecondComponent targetDamagePerSecond = target.GetComponent<DamagePerSecondComponent>();
             //init
-            if(batlteComponent == null)
+            if(targetDamagePerSecond == null)
             {
-                batlteComponent = target.gameObject.AddComponent<DamagePerSecondComponent>();
+                targetDamagePerSecond = target.gameObject.AddComponent<DamagePerSecondComponent>();
                 // pool
-                damagePerSecondComponents.Add(batlteComponent);
-                damagmerPersecondNumbers++;
+                damagePerSecondComponents.Add(targetDamagePerSecond);
+                damagePerSecondNumbers++;
             }
 
             //override
             //damage and time
-            batlteComponent.damage = Mathf.Max(batlteComponent.damage, attackComponent.damage);
+            targetDamagePerSecond.damage = Mathf.Max(targetDamagePerSecond.damage, attackDamagePerSecond.damage);
             // periodCount is never reset here, so a repeat hit adds to the remaining lifetime and
             // does not restart it.
-            batlteComponent.period += attackComponent.period;
+            targetDamagePerSecond.period += attackDamagePerSecond.period;
             //frequency
-            batlteComponent.frequency = Mathf.Min(attackComponent.frequency, batlteComponent.frequency);
+            targetDamagePerSecond.frequency = Mathf.Min(attackDamagePerSecond.frequency, targetDamagePerSecond.frequency);
             //update owner
-            batlteComponent.owner = target;
+            targetDamagePerSecond.owner = target;
         }
 
         private void TrySplashDamage(AttackActor actor)
@@ -599,9 +599,9 @@ namespace ZenroTia
         #endregion
         //Skill
         #region Skill
-        public void OnUnitActivateSkill(UnitActor unit, Vector3 tartgetPosition)
+        public void OnUnitActivateSkill(UnitActor unit, Vector3 targetPosition)
         {
-            unit.StartCoroutine(SkillEnumerator(unit, tartgetPosition));
+            unit.StartCoroutine(SkillEnumerator(unit, targetPosition));
         }
 
         protected virtual IEnumerator SkillEnumerator(UnitActor unitActor, Vector3 position)
@@ -624,9 +624,8 @@ namespace ZenroTia
             {
                 case SkillType.DeafultAttack:
                 case SkillType.BigShotAttack:
-                    // DefaultSkillEnumerator is a plain method, not a coroutine, so it spawns at
-                    // once without yield.
-                    DefaultSkillEnumerator(unitActor, position);
+                    // Not a coroutine: the shot spawns at once, without a yield.
+                    DefaultSkillAttack(unitActor, position);
                     break;
                 case SkillType.MultiCastAttack:
                     yield return MultiCastSkillEnumerator(unitActor, position);
@@ -656,7 +655,7 @@ namespace ZenroTia
         /// Creates an attack
         /// </summary>
         /// <param name="owner"></param>
-        public AttackActor OnUnitSpawnAttackWithSkill(UnitActor owner, Vector3 position, Vector3 targetPositon)
+        public AttackActor OnUnitSpawnAttackWithSkill(UnitActor owner, Vector3 position, Vector3 targetPosition)
         {
             if(owner == null)
                 return null;
@@ -664,12 +663,12 @@ namespace ZenroTia
             SkillData currentSkill = owner.skillComponent.currentSkill;
             GameObject attack = owner.skillComponent.isOverrided ? currentSkill.overrideAttackObject : currentSkill.attackObjectPrefab;
 
-            AttackActor attackActor = OnUnitSpawnAttack(owner,attack, position, targetPositon, currentSkill.bulletSpeed);
+            AttackActor attackActor = OnUnitSpawnAttack(owner,attack, position, targetPosition, currentSkill.bulletSpeed);
             SetupDamageWithOwner(owner, attackActor);
             return attackActor;
         }
 
-        public AttackActor OnUnitSpawnAttack(UnitActor owner, GameObject attackPrefab, Vector3 position, Vector3 targetPositon, float skillSpeed)
+        public AttackActor OnUnitSpawnAttack(UnitActor owner, GameObject attackPrefab, Vector3 position, Vector3 targetPosition, float skillSpeed)
         {     
             // Returns null once attackAble is false; SetupDamageWithOwner and
             // SetupDamageWithOtherAttack check for null.
@@ -685,7 +684,7 @@ namespace ZenroTia
             AttackActor attackActor = actor as AttackActor;
             attackActor.Init(owner);
 
-            attackActor.StartCoroutine(ShootAttackEnumerator(attackActor, targetPositon, skillSpeed));
+            attackActor.StartCoroutine(ShootAttackEnumerator(attackActor, targetPosition, skillSpeed));
 
             return attackActor;
         }
@@ -727,8 +726,8 @@ namespace ZenroTia
                     actor.rigid.velocity = ownerDirection * speed;
                 break;
                 case ShootingStyle.DistanceDirectionFromOwner:
-                    Vector3 differenDirection = actor.cachedTransform.position - actor.owner.cachedTransform.position;
-                    actor.rigid.velocity = differenDirection.normalized * speed;
+                    Vector3 differenceDirection = actor.cachedTransform.position - actor.owner.cachedTransform.position;
+                    actor.rigid.velocity = differenceDirection.normalized * speed;
                 break;
                 case ShootingStyle.Area:
                 actor.rigid.velocity = Vector3.zero;
@@ -778,7 +777,7 @@ namespace ZenroTia
         /// </summary>
         /// <param name="actor"></param>
         /// <param name="targetPosition"></param>
-        private void DefaultSkillEnumerator(UnitActor actor, Vector3 targetPosition)
+        private void DefaultSkillAttack(UnitActor actor, Vector3 targetPosition)
         {
             Vector3 startPosition = GetDefaultAttackPosition(actor);
             OnUnitSpawnAttackWithSkill(actor, startPosition, targetPosition);
@@ -835,14 +834,14 @@ namespace ZenroTia
             int number = (int)(actor.skillComponent.isOverrided? skill.overridePower: skill.defaultPower);
             var wait = new WaitForSeconds(actor.skillComponent.currentSkill.delayBetweenAttack);
             float ownerHeightY = actor.cachedTransform.position.y;
-            float heighY = rainHiegh + ownerHeightY;
+            float heightY = rainHeight + ownerHeightY;
             for (int i = 0; i < number; i++)
             {                
                 // Untargeted rain uses a fixed world area: X from -13 to 13 and Z from 20 to 62,
                 // falling straight down from 100 units above the owner.
                 float startX = UnityEngine.Random.Range(-clampXPositionRange, clampXPositionRange);
                 float startZ = UnityEngine.Random.Range(minZPositionRange, maxZPositionRange);
-                var startPos = new Vector3(startX, heighY, startZ);
+                var startPos = new Vector3(startX, heightY, startZ);
 
                 var pos = new Vector3(startX, ownerHeightY, startZ);
 
@@ -864,7 +863,7 @@ namespace ZenroTia
             float radius = actor.skillComponent.isOverrided ? rangeSmall : rangeBig;
 
             float ownerHeightY = actor.cachedTransform.position.y;
-            float heighY = rainHiegh + ownerHeightY;
+            float heightY = rainHeight + ownerHeightY;
 
             for (int i = 0; i < number; i++)
             {
@@ -873,7 +872,7 @@ namespace ZenroTia
 
                 float startX = UnityEngine.Random.Range(-radius, radius);
                 float startZ = UnityEngine.Random.Range(-radius, radius);
-                var startPos = new Vector3(startX, heighY, startZ) + position;
+                var startPos = new Vector3(startX, heightY, startZ) + position;
 
                 var pos = new Vector3(startX, ownerHeightY, startZ) + position;
 
@@ -910,21 +909,21 @@ namespace ZenroTia
 
         private static Vector3[] GetMultiFireAttackPosition(UnitActor actor)
         {
-            var array = new List<Vector3>();
+            var positions = new List<Vector3>();
             AttackPointComponent attackPointComponent = actor.GetComponent<AttackPointComponent>();
             if(attackPointComponent == null)
             {
                 // With no AttackPointComponent, a single shot point at the unit's own position is
                 // used, with no forward offset.
-                array.Add(actor.cachedTransform.position);
-                return array.ToArray();
+                positions.Add(actor.cachedTransform.position);
+                return positions.ToArray();
             }
             int length = attackPointComponent.attackPointTransforms.Count;
             for (int i = 0; i < length; i++)
             {
-                array.Add(attackPointComponent.attackPointTransforms[i].position);
+                positions.Add(attackPointComponent.attackPointTransforms[i].position);
             }
-            return array.ToArray();
+            return positions.ToArray();
         }
 
         public override void Destructor()
