@@ -48,12 +48,12 @@ namespace ZenroTia
         /// Chances are in percent out of 100; 6 means a 6% roll.
         /// </summary>
         private int dropBronzeChance = 6; 
-        private int dropSilveChance = 4;
+        private int dropSilverChance = 4;
         private int dropGoldChance = 2;
         private int dropHeartChance = 3;
 
         private int heartHealAmount = 25;
-        private int bronzeAmout = 1;
+        private int bronzeAmount = 1;
         private int silverAmount = 4;
         private int goldAmount = 10;
         private bool canDropItem = true;
@@ -140,7 +140,7 @@ namespace ZenroTia
                 {
                     OnDropItem(DropItemType.Gold, position);
                 }
-                else if (TryDropChance(dropSilveChance))
+                else if (TryDropChance(dropSilverChance))
                 {
                     OnDropItem(DropItemType.Silver, position);
                 }
@@ -197,7 +197,7 @@ namespace ZenroTia
             switch (dropItemType)
             {
                 case DropItemType.Bronze:
-                    AddCoin(bronzeAmout);
+                    AddCoin(bronzeAmount);
                     break;
                 case DropItemType.Silver:
                     AddCoin(silverAmount);
@@ -217,7 +217,7 @@ namespace ZenroTia
         public void OnAddGoldChance(int _goldChance)
         {
             dropBronzeChance += _goldChance;
-            dropSilveChance += _goldChance;
+            dropSilverChance += _goldChance;
             dropGoldChance += _goldChance;
         }
 

@@ -14,9 +14,9 @@ namespace ZenroTia
 
         bool isFinished;
 
-        public EventState(IEnumerator eve, System.Action _onEventFinished)
+        public EventState(IEnumerator _eventEnumerator, System.Action _onEventFinished)
         {
-            eventEnumerator = eve;
+            eventEnumerator = _eventEnumerator;
             onEventFinished = _onEventFinished;
         }
 

@@ -20,13 +20,13 @@ namespace ZenroTia
         GameObject playButtonGameObject;
         Animator playButtonUIAnimator;
         Animator selectSkillButtonAnimator;
-        Animator selectBuffButtonAniamtor;
+        Animator selectBuffButtonAnimator;
 
         Click3DUI playButton;
         SelectItemUI selectSkillUI;
         SelectItemUI selectBuffUI;
 
-        GameObject currentSkillICon;
+        GameObject currentSkillIcon;
         GameObject currentBuffIcon;
 
         Click3DUI selectSkillButton;
@@ -206,7 +206,7 @@ namespace ZenroTia
             selectButton.transform.position = selectBuffButtonPosition;
             selectBuffButton = selectButton.GetComponent<Click3DUI>();
             selectBuffButton.onClicked.AddListener(OnClickedSelectBuffButton);
-            selectBuffButtonAniamtor = selectButton.GetComponent<Animator>();
+            selectBuffButtonAnimator = selectButton.GetComponent<Animator>();
         }
 
         void CreateCoinUI()
@@ -331,15 +331,15 @@ namespace ZenroTia
 
             var icon = data.GetIcon();
 
-            if (currentSkillICon != null)
+            if (currentSkillIcon != null)
             {
-                Destroy(currentSkillICon);
+                Destroy(currentSkillIcon);
             }
 
-            currentSkillICon = Instantiate(icon, selectSkillButton.transform);
+            currentSkillIcon = Instantiate(icon, selectSkillButton.transform);
             // The world position is set after parenting, so it ends up at skillIconPosition
             // whatever the button's transform is.
-            currentSkillICon.transform.position = skillIconPosition;
+            currentSkillIcon.transform.position = skillIconPosition;
         }
 
         void UpdateBuffIcon()
@@ -461,7 +461,7 @@ namespace ZenroTia
                 selectBuffButton.enabled = enable;
                 // Icons are children of the select buttons and are toggled with them; both must
                 // exist, as Start creates them before the first call.
-                currentSkillICon.gameObject.SetActive(enable);
+                currentSkillIcon.gameObject.SetActive(enable);
                 currentBuffIcon.gameObject.SetActive(enable);
 
                 if (enable)
@@ -472,13 +472,13 @@ namespace ZenroTia
 
                     playButtonUIAnimator.Play(uiIntroAnimationName);
                     selectSkillButtonAnimator.Play(uiIntroAnimationName);
-                    selectBuffButtonAniamtor.Play(uiIntroAnimationName);
+                    selectBuffButtonAnimator.Play(uiIntroAnimationName);
                 }
                 else
                 {
                     playButtonUIAnimator.Play(uiOutroAnimationName);
                     selectSkillButtonAnimator.Play(uiOutroAnimationName);
-                    selectBuffButtonAniamtor.Play(uiOutroAnimationName);
+                    selectBuffButtonAnimator.Play(uiOutroAnimationName);
 
                     // Buttons stay active for the outro and are deactivated only once it has had
                     // uiAnimationPeriod to play.

@@ -9,6 +9,6 @@ namespace ZenroTia
         /// deltatime
         /// </summary>
         /// <param name="deltaTime"></param>
-        void OnUpdate(float deltatime);
+        void OnUpdate(float deltaTime);
     }
 }

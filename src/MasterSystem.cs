@@ -20,15 +20,15 @@ namespace ZenroTia{
             systemsCount = systems.Length;
 
             // The update list is built once, so systems cannot be added after construction.
-            var tempList =  new List<IUpdateSystem>();
+            var updateSystemList =  new List<IUpdateSystem>();
             for (int i = 0; i < systemsCount; i++)
             {
                 if(systems[i] is IUpdateSystem){
-                    tempList.Add(systems[i] as IUpdateSystem);
+                    updateSystemList.Add(systems[i] as IUpdateSystem);
                 }
             }
 
-            updateSystems = tempList.ToArray();
+            updateSystems = updateSystemList.ToArray();
             updateSystemCount = updateSystems.Length;
             // These subscriptions last until Destructor runs. Destructor must be called to remove
             // them.

@@ -43,7 +43,7 @@ namespace ZenroTia
         private Vector3 messageUIPositionOffset = new Vector3(0, 20, 15);
     
         private float cooldownSpeed = 1f;
-        private float cooldownImmediateOnCrititcal = 0f;
+        private float cooldownImmediateOnCritical = 0f;
     
         private float playerHPRegendTimeCount = 0f;
 
@@ -460,7 +460,7 @@ namespace ZenroTia
     
         private void OnAddCooldownImmediateOnCrit(float coolDown)
         {
-            cooldownImmediateOnCrititcal += coolDown;
+            cooldownImmediateOnCritical += coolDown;
         }
     
         private void OnPlayerCrit(UnitActor unit)
@@ -469,19 +469,19 @@ namespace ZenroTia
             {
                 // A crit advances every skill's cooldown by the accumulated bonus in one step,
                 // scaled independently of cooldownSpeed.
-                CooldownSkills(cooldownImmediateOnCrititcal);
+                CooldownSkills(cooldownImmediateOnCritical);
             }
         }
     
         public void OnPlayerInputArrow(Vector3 position)
         {
-            var playerposition = GetPlayerPosition();
+            var playerPosition = GetPlayerPosition();
                 
             // Only the x of the arrow input is used. The move target keeps the player's y and z,
             // so movement is limited to one axis.
-            position.z = playerposition.z;
-            position.y = playerposition.y;
-            var deltaX = position.x - playerposition.x;
+            position.z = playerPosition.z;
+            position.y = playerPosition.y;
+            var deltaX = position.x - playerPosition.x;
             // MoveX receives the raw signed offset, which gives the animator both the direction
             // and the distance.
             playerActor.animator.SetFloat("MoveX", deltaX);
@@ -565,8 +565,8 @@ namespace ZenroTia
 
             // Mana at or above maxMana marks this cast as overridden. The mana is spent only after
             // the activation event has been raised, so handlers still see it as full.
-            bool isOverrriden = playerManaComponent.mana >= playerManaComponent.maxMana;
-            playerActor.skillComponent.isOverrided = isOverrriden;
+            bool isOverridden = playerManaComponent.mana >= playerManaComponent.maxMana;
+            playerActor.skillComponent.isOverrided = isOverridden;
 
             // Resetting the count here starts the cooldown. CooldownSkills then ramps the button's
             // mana-cost material from 0 back up to 1.
@@ -576,16 +576,16 @@ namespace ZenroTia
             // OnPlayerFinishedAction is the only place outside stage start that re-enables it.
             SetCanCastSpell(false);
 
-            if (isOverrriden)
+            if (isOverridden)
             {
                 playerManaComponent.mana = 0;
                 UpdateManaUI();
             }
         }
     
-        private Vector3 CalculateCameraPosition(Vector3 uiPoisiton)
+        private Vector3 CalculateCameraPosition(Vector3 uiPosition)
         {
-            Vector3 result = uiPoisiton;
+            Vector3 result = uiPosition;
             // This flattens the touch point onto the player's height before the aimer offset is
             // added. As a result, the equality check against the player position compares
             // positions on the same plane.

@@ -80,7 +80,7 @@ namespace ZenroTia
         const string PlayerStaminaUIPath = "Prefabs/UI/PlayerStaminaUI";
         const string GameOverPrefabPath = "Prefabs/UI/GameOverUI";
         const string WarpEffectPath = "Prefabs/Effect/WarpEffect";
-        const string HealrEffectPath = "Prefabs/Effect/HealEffect";
+        const string HealEffectPath = "Prefabs/Effect/HealEffect";
         const string EmptyRewardCrystalPath = "Prefabs/RewardCrystal/EmptyRewardCrystal";
         const string MessageUIPath = "Prefabs/UI/ShowMessageUI";
         const string AimerUIPath = "Prefabs/UI/Aimer";
@@ -199,7 +199,7 @@ namespace ZenroTia
             criticalDamageText = Resources.Load<GameObject>(CriticalDamageTextPath);
             goldDamageText = Resources.Load<GameObject>(GoldTextPath);
             warpEffect = Resources.Load<GameObject>(WarpEffectPath);
-            healEffect = Resources.Load<GameObject>(HealrEffectPath);
+            healEffect = Resources.Load<GameObject>(HealEffectPath);
             emptyRewardCrystal = Resources.Load<RewardCrystal>(EmptyRewardCrystalPath);
             playerStaminaUI = Resources.Load<GameObject>(PlayerStaminaUIPath);
             messageUI = Resources.Load<GameObject>(MessageUIPath);
@@ -254,7 +254,7 @@ namespace ZenroTia
             string randomStage = tiersData.GetRandomStageName(tier);
             return StageRootPath + tier + "/" + randomStage;
         }
-        public string GetsStagePath(int tier, string stageName)
+        public string GetStagePath(int tier, string stageName)
         {
             return StageRootPath + tier + "/" + stageName;
         }

@@ -44,13 +44,13 @@ namespace ZenroTia
          // receive buffs or skills.
          base.CreatePlayerCharacter();
 
-         UnitActor playeActor = Model.instance.gameFunction.GetPlayerActor.Invoke();
+         UnitActor playerActor = Model.instance.gameFunction.GetPlayerActor.Invoke();
          if(applyBuff)
          {
             for (int i = 0; i < addBuffData.Count; i++)
             {
                // The buffs and skills go through the same events that gameplay uses.
-               Model.instance.gameEvent.onUnitAddBUff.Invoke(playeActor, addBuffData[i]);
+               Model.instance.gameEvent.onUnitAddBUff.Invoke(playerActor, addBuffData[i]);
             }
          }
 
@@ -58,7 +58,7 @@ namespace ZenroTia
          {
             for (int i = 0; i < addSkillData.Count; i++)
             {
-               Model.instance.gameEvent.onUnitAddedSkill.Invoke(playeActor, addSkillData[i]);
+               Model.instance.gameEvent.onUnitAddedSkill.Invoke(playerActor, addSkillData[i]);
             }
          }
 

@@ -20,7 +20,7 @@ namespace ZenroTia
 
         protected override IEnumerator CreateStageObject()
         {
-            string path = Model.instance.resourcesData.GetsStagePath(tier, stageName);
+            string path = Model.instance.resourcesData.GetStagePath(tier, stageName);
 
             // Loaded asynchronously; the loop yields each frame until the request completes, so
             // callers must run this as a coroutine.

@@ -20,20 +20,20 @@ namespace ZenroTia
 
         public TurnSystem()
         {
-            Model.instance.gameEvent.onMonsterSpeedChanged.AddListener(SetTurnSpeedMultiPlier);
+            Model.instance.gameEvent.onMonsterSpeedChanged.AddListener(SetTurnSpeedMultiplier);
             Model.instance.gameEvent.onActorFinishedAction.AddListener(OnActorFinishedAction);
             Model.instance.gameEvent.onUnitTakeDamage.AddListener(OnUnitTakeDamage);
         }
 
         private void OnUnitTakeDamage(UnitActor unitActor)
         {
-            TurnComponent turnComponentChild = unitActor.GetComponent<TurnComponent>();
-            if (turnComponentChild != null)
+            TurnComponent turnComponent = unitActor.GetComponent<TurnComponent>();
+            if (turnComponent != null)
             {
-                if (turnComponentChild.resetActionOnHit)
+                if (turnComponent.resetActionOnHit)
                 {
                     // Units flagged to reset on hit lose all turn progress when damaged.
-                    turnComponentChild.turnCount = 0;
+                    turnComponent.turnCount = 0;
                 }
             }
         }
@@ -87,7 +87,7 @@ namespace ZenroTia
 
         }
 
-        public void SetTurnSpeedMultiPlier(float speed)
+        public void SetTurnSpeedMultiplier(float speed)
         {
             // Clamped to at least 0.2 so a zero or negative speed never freezes or reverses turns.
             turnSpeedMultiplier = Mathf.Max(0.2f, speed);
@@ -115,7 +115,7 @@ namespace ZenroTia
             turnComponents.Clear();
             turnComponentCount = 0;
 
-            Model.instance.gameEvent.onMonsterSpeedChanged.RemoveListener(SetTurnSpeedMultiPlier);
+            Model.instance.gameEvent.onMonsterSpeedChanged.RemoveListener(SetTurnSpeedMultiplier);
             Model.instance.gameEvent.onActorFinishedAction.RemoveListener(OnActorFinishedAction);
             Model.instance.gameEvent.onUnitTakeDamage.RemoveListener(OnUnitTakeDamage);
             base.Destructor();
