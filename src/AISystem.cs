@@ -114,7 +114,7 @@ namespace ZenroTia
 
                     case AIConditionType.ShouldShadowClone:
                         ShadowCloneComponent shadow = unit.GetComponent<ShadowCloneComponent>();
-                        if (shadow != null && shadow.shoulCreateShadowClone == true)
+                        if (shadow != null && shadow.shouldCreateShadowClone == true)
                         {
                             return i;
                         }
@@ -241,7 +241,7 @@ namespace ZenroTia
             ShadowCloneComponent shadowCloneComponent = unitActor.GetComponent<ShadowCloneComponent>();
             if (shadowCloneComponent != null)
             {
-                shadowCloneComponent.shoulCreateShadowClone = true;
+                shadowCloneComponent.shouldCreateShadowClone = true;
             }
         }
 

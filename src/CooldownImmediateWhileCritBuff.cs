@@ -13,12 +13,12 @@ namespace ZenroTia
 		{
             // Sent as a global game event, not applied to _owner; removal sends the negated value
             // to undo it.
-            Model.instance.gameEvent.onInCreaseCooldownImmediateOnCrit.Invoke(cooldownReduceOnCrit);
+            Model.instance.gameEvent.onIncreaseCooldownImmediateOnCrit.Invoke(cooldownReduceOnCrit);
         }
 
         public override void OnRemoveFrom(UnitActor _owner)
         {
-            Model.instance.gameEvent.onInCreaseCooldownImmediateOnCrit.Invoke(-cooldownReduceOnCrit);
+            Model.instance.gameEvent.onIncreaseCooldownImmediateOnCrit.Invoke(-cooldownReduceOnCrit);
         }
 	}
 }

@@ -38,7 +38,7 @@ namespace ZenroTia
         public Communicator<GameObject, GameObject> onGameObjectTriggered = new Communicator<GameObject, GameObject>();
         public Communicator<GameObject> onSpawnEffect = new Communicator<GameObject>();
         public Communicator<UnitActor, float> onUnitHeal = new Communicator<UnitActor, float>();
-        public Communicator<UnitActor, BuffData> onUnitAddBUff = new Communicator<UnitActor, BuffData>();
+        public Communicator<UnitActor, BuffData> onUnitAddBuff = new Communicator<UnitActor, BuffData>();
         public Communicator<UnitActor, BuffData> onUnitRemoveBuff = new Communicator<UnitActor, BuffData>();
         public Communicator<UnitActor> onUnitRemoveAllBuff = new Communicator<UnitActor>();
         public Communicator<UnitActor, SkillData> onUnitAddedSkill = new Communicator<UnitActor, SkillData>();
@@ -46,7 +46,7 @@ namespace ZenroTia
         public Communicator onPlayerStaminaChanged = new Communicator();
         public Communicator<UnitActor> onUnitSummon = new Communicator<UnitActor>();
         public Communicator<float> onIncreaseCooldownReduction = new Communicator<float>();
-        public Communicator<float> onInCreaseCooldownImmediateOnCrit = new Communicator<float>();
+        public Communicator<float> onIncreaseCooldownImmediateOnCrit = new Communicator<float>();
         public Communicator<UnitActor> onUnitCrit = new Communicator<UnitActor>();
         public Communicator<GameObject, float> onRegisterAutoHideObject = new Communicator<GameObject, float>();
         public Communicator<SplitAttackActor> onAttackSplited = new Communicator<SplitAttackActor>();
@@ -89,7 +89,7 @@ namespace ZenroTia
             onGameObjectTriggered.Clear();
             onSpawnEffect.Clear();
             onUnitHeal.Clear();
-            onUnitAddBUff.Clear();
+            onUnitAddBuff.Clear();
             onUnitRemoveBuff.Clear();
             onUnitRemoveAllBuff.Clear();
             onUnitAddedSkill.Clear();
@@ -98,7 +98,7 @@ namespace ZenroTia
 
             onUnitSummon.Clear();
             onIncreaseCooldownReduction.Clear();
-            onInCreaseCooldownImmediateOnCrit.Clear();
+            onIncreaseCooldownImmediateOnCrit.Clear();
             onUnitCrit.Clear();
             onRegisterAutoHideObject.Clear();
             onAttackSplited.Clear();

@@ -126,7 +126,7 @@ namespace ZenroTia
 
 
             playerUnitActor.Init(UnitType.Player);
-            Model.instance.gameEvent.onUnitAddBUff.Invoke(playerUnitActor, buffData);
+            Model.instance.gameEvent.onUnitAddBuff.Invoke(playerUnitActor, buffData);
 
             // The player is created inactive and is expected to be activated when the stage
             // starts.

@@ -62,7 +62,7 @@ namespace ZenroTia
             Model.instance.gameEvent.onStageClearing.AddListener(OnGameEnded);
             Model.instance.gameEvent.onGameOvering.AddListener(OnGameEnded);
 
-            Model.instance.gameEvent.onUnitAddBUff.AddListener(OnUnitAddBuff);
+            Model.instance.gameEvent.onUnitAddBuff.AddListener(OnUnitAddBuff);
             Model.instance.gameEvent.onUnitRemoveBuff.AddListener(OnUnitRemoveBuff);
             Model.instance.gameEvent.onUnitRemoveAllBuff.AddListener(OnUnitRemoveAllBuff);
             Model.instance.gameEvent.onUnitHeal.AddListener(HealUnit);
@@ -315,7 +315,7 @@ namespace ZenroTia
             }
 
             //calculate defend stats
-            data.totalDamage -= (damageTaker.defendComponent.defendPower + damageTaker.defendComponent.defendPerTotalDamage * damageTaker.totalDamageToken);
+            data.totalDamage -= (damageTaker.defendComponent.defendPower + damageTaker.defendComponent.defendPerTotalDamage * damageTaker.totalDamageTaken);
             //make sure damage is above zero.
             data.totalDamage = Mathf.Max(1f, data.totalDamage);
 
@@ -940,7 +940,7 @@ namespace ZenroTia
             Model.instance.gameEvent.onStageClearing.RemoveListener(OnGameEnded);
             Model.instance.gameEvent.onGameOvering.RemoveListener(OnGameEnded);
 
-            Model.instance.gameEvent.onUnitAddBUff.RemoveListener(OnUnitAddBuff);
+            Model.instance.gameEvent.onUnitAddBuff.RemoveListener(OnUnitAddBuff);
             Model.instance.gameEvent.onUnitRemoveBuff.RemoveListener(OnUnitRemoveBuff);
             Model.instance.gameEvent.onUnitRemoveAllBuff.RemoveListener(OnUnitRemoveAllBuff);
             Model.instance.gameEvent.onUnitHeal.RemoveListener(HealUnit);

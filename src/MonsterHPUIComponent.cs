@@ -11,13 +11,13 @@ namespace ZenroTia
         public MonsterHPUI hpUIPrefab;
         public Vector3 offsetLocation = new Vector3(0, 3f, 0);
 
-        [NonSerialized] public MonsterHPUI hPUIInstance;
+        [NonSerialized] public MonsterHPUI hpUIInstance;
 
         public MonsterHPUI CreateHPUI()
         {
-            hPUIInstance = Instantiate(hpUIPrefab, transform);
-            hPUIInstance.transform.localPosition = offsetLocation;
-            return hPUIInstance;
+            hpUIInstance = Instantiate(hpUIPrefab, transform);
+            hpUIInstance.transform.localPosition = offsetLocation;
+            return hpUIInstance;
         }
     }
 }

@@ -43,7 +43,7 @@ namespace ZenroTia
             if (hpUIComponent != null)
             {
                 // Only stops tracking the bar; the bar object itself is not destroyed here.
-                monsterHPUIs.Remove(hpUIComponent.hPUIInstance);
+                monsterHPUIs.Remove(hpUIComponent.hpUIInstance);
             }
         }
 
@@ -55,7 +55,7 @@ namespace ZenroTia
             MonsterHPUIComponent hpUIComponent = actor.GetComponent<MonsterHPUIComponent>();
             if (hpUIComponent != null)
             {
-                hpUIComponent.hPUIInstance.SetHP(actor.hpComponent.hp);
+                hpUIComponent.hpUIInstance.SetHP(actor.hpComponent.hp);
             }
         }
 

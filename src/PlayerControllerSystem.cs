@@ -65,7 +65,7 @@ namespace ZenroTia
             Model.instance.gameEvent.onUnitAddedSkill.AddListener(OnPlayerAddedSkill);
         
             Model.instance.gameEvent.onIncreaseCooldownReduction.AddListener(OnAddCooldownReduction);
-            Model.instance.gameEvent.onInCreaseCooldownImmediateOnCrit.AddListener(OnAddCooldownImmediateOnCrit);
+            Model.instance.gameEvent.onIncreaseCooldownImmediateOnCrit.AddListener(OnAddCooldownImmediateOnCrit);
 
             Model.instance.gameFunction.GetPlayerPosition = GetPlayerPosition;
             Model.instance.gameFunction.GetPlayerActor = GetPlayerActor;
@@ -633,7 +633,7 @@ namespace ZenroTia
             Model.instance.gameEvent.onUnitDie.RemoveListener(OnPlayerDie);
             Model.instance.gameEvent.onUnitAddedSkill.RemoveListener(OnPlayerAddedSkill);
             Model.instance.gameEvent.onIncreaseCooldownReduction.RemoveListener(OnAddCooldownReduction);
-            Model.instance.gameEvent.onInCreaseCooldownImmediateOnCrit.RemoveListener(OnAddCooldownImmediateOnCrit);
+            Model.instance.gameEvent.onIncreaseCooldownImmediateOnCrit.RemoveListener(OnAddCooldownImmediateOnCrit);
             
             Model.instance.gameFunction.GetPlayerPosition = null;
             Model.instance.gameFunction.GetPlayerActor = null;

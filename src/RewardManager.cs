@@ -207,7 +207,7 @@ namespace ZenroTia
                 case RewardType.Buff:
 
                     BuffData buff = crystal.rewardData as BuffData;
-                    Model.instance.gameEvent.onUnitAddBUff.Invoke(player, buff);
+                    Model.instance.gameEvent.onUnitAddBuff.Invoke(player, buff);
                     break;
 
                 case RewardType.Skill:

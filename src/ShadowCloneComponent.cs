@@ -11,7 +11,7 @@ namespace ZenroTia
         public UnitActor shadowClonePrefab;
         public Vector3 offsetPosition = new Vector3(3f, 0, 0);
 
-        [NonSerialized] public bool shoulCreateShadowClone;
+        [NonSerialized] public bool shouldCreateShadowClone;
 
         public void CreateShadowClone()
         {
@@ -20,7 +20,7 @@ namespace ZenroTia
             clone.transform.forward = transform.forward;
             clone.Init(UnitType.Monster);
 
-            shoulCreateShadowClone = false;
+            shouldCreateShadowClone = false;
         }
     }
 }

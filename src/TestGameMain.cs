@@ -50,7 +50,7 @@ namespace ZenroTia
             for (int i = 0; i < addBuffData.Count; i++)
             {
                // The buffs and skills go through the same events that gameplay uses.
-               Model.instance.gameEvent.onUnitAddBUff.Invoke(playerActor, addBuffData[i]);
+               Model.instance.gameEvent.onUnitAddBuff.Invoke(playerActor, addBuffData[i]);
             }
          }
 

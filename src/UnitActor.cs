@@ -15,10 +15,7 @@ namespace ZenroTia
         public float deathParticleTime = 1f;
 
         [NonSerialized] public UnitType unitType;
-        /// <summary>
-        /// Damage taken so far.
-        /// </summary>
-        [NonSerialized] public float totalDamageToken;
+        [NonSerialized] public float totalDamageTaken;
 
         [NonSerialized] public Animator animator;
         [NonSerialized] public HPComponent hpComponent;
@@ -58,7 +55,7 @@ namespace ZenroTia
         public int TakeDamage(DamageData damageData)
         {
             hpComponent.hp -= damageData.totalDamage;
-            totalDamageToken += damageData.totalDamage;
+            totalDamageTaken += damageData.totalDamage;
             return (int)damageData.totalDamage;
         }
 

@@ -117,7 +117,7 @@ namespace ZenroTia.Tests
         {
             var monster = Monster();
             monster.defendComponent.defendPower = 2;
-            events.onUnitAddBUff.Invoke(player, Buff("LifeStealBuffData"));
+            events.onUnitAddBuff.Invoke(player, Buff("LifeStealBuffData"));
             player.hpComponent.healMultiplier = 3;
             player.hpComponent.hp = 100;
             Hit(monster, player, 42.5f);
@@ -138,7 +138,7 @@ namespace ZenroTia.Tests
         public void ArmourBreakTakesItsPowerOnceOnACritAndTwiceOtherwise()
         {
             var monster = Monster();
-            events.onUnitAddBUff.Invoke(player, Buff("ArmorBreakBuff"));
+            events.onUnitAddBuff.Invoke(player, Buff("ArmorBreakBuff"));
             float power = player.GetComponent<ArmorBreakComponent>().armorBreakPower;
             Hit(monster, player, 5);
             Assert.Equal(-2 * power, monster.defendComponent.defendPower);
@@ -207,7 +207,7 @@ namespace ZenroTia.Tests
         [Fact]
         public void BuffsRemovedAllAtOnceAreUpdatedNoMore()
         {
-            events.onUnitAddBUff.Invoke(player, ScriptableObject.CreateInstance<TickingBuff>());
+            events.onUnitAddBuff.Invoke(player, ScriptableObject.CreateInstance<TickingBuff>());
             var added = (TickingBuff)player.buffComponent.buffList.Single();
             mechanic.OnUpdate(0.1f);
             events.onUnitRemoveAllBuff.Invoke(player);
@@ -219,7 +219,7 @@ namespace ZenroTia.Tests
         public void ASplashSpawnsTheAttackersAreaShotWhereTheHitLanded()
         {
             var monster = Monster();
-            events.onUnitAddBUff.Invoke(player, Buff("SplashDamageBuff"));
+            events.onUnitAddBuff.Invoke(player, Buff("SplashDamageBuff"));
             player.GetComponent<SplashComponent>().splashChance = 100;
             var hit = Hit(monster, player, 7);
             var splash = Object.FindObjectsOfType<AttackActor>().Single(a => a.name == "SplashShot(Clone)");
@@ -264,7 +264,7 @@ namespace ZenroTia.Tests
         {
             float sent = 0;
             events.onIncreaseCooldownReduction.AddListener(value => sent += value);
-            events.onInCreaseCooldownImmediateOnCrit.AddListener(value => sent += value);
+            events.onIncreaseCooldownImmediateOnCrit.AddListener(value => sent += value);
             var classes = typeof(BuffData).Assembly.GetTypes()
                 .Where(t => t.IsSubclassOf(typeof(BuffData)) && t.GetMethod("OnRemoveFrom").DeclaringType == t).OrderBy(t => t.Name);
             var buffs = Resources.LoadAll<BuffData>("ScriptableObjects/BuffRewardDatas").Where(b => classes.Contains(b.GetType())).ToList();
@@ -272,7 +272,7 @@ namespace ZenroTia.Tests
             foreach (var buff in buffs)
             {
                 string before = State(player, sent);
-                events.onUnitAddBUff.Invoke(player, buff);
+                events.onUnitAddBuff.Invoke(player, buff);
                 Assert.NotEqual(before, State(player, sent));
                 events.onUnitRemoveBuff.Invoke(player, player.buffComponent.buffList.Last());
                 Assert.Equal(before, State(player, sent));

@@ -141,7 +141,7 @@ namespace ZenroTia.Tests
             events.onUnitCreateShadowClone.AddListener(unit => seen.Add("clone"));
             var monster = Play.Monsters().Last();
             var ring = monster.GetComponent<TurnComponent>().turnUI.ringMeshRenderer;
-            var hpUI = monster.GetComponent<MonsterHPUIComponent>().hPUIInstance;
+            var hpUI = monster.GetComponent<MonsterHPUIComponent>().hpUIInstance;
             Assert.True(hpUI.gameObject.activeInHierarchy);
             Play.Monsters().ForEach(m => m.hpComponent.hp = 1000);
             Play.PlayerUnit.hpComponent.hp = 1000;
@@ -207,7 +207,7 @@ namespace ZenroTia.Tests
             var told = new List<string>();
             var events = Model.instance.gameEvent;
             events.onIncreaseCooldownReduction.AddListener(f => told.Add("cooldown"));
-            events.onInCreaseCooldownImmediateOnCrit.AddListener(f => told.Add("crit cooldown"));
+            events.onIncreaseCooldownImmediateOnCrit.AddListener(f => told.Add("crit cooldown"));
             events.onAddGoldChance.AddListener(f => told.Add("gold"));
             events.onAddHeartChance.AddListener(f => told.Add("heart"));
             var buffs = Resources.LoadAll<BuffData>("ScriptableObjects/BuffRewardDatas");
@@ -216,7 +216,7 @@ namespace ZenroTia.Tests
             foreach (var buff in buffs)
             {
                 var before = State(player, told);
-                events.onUnitAddBUff.Invoke(player, buff);
+                events.onUnitAddBuff.Invoke(player, buff);
                 Assert.NotEqual(before, State(player, told));
             }
             Assert.Equal(buffs.Length + 1, player.buffComponent.buffList.Count);
