@@ -23,7 +23,7 @@ namespace ZenroTia
 
         SoundEffectSystem soundEffectSystem = new SoundEffectSystem();
 
-        const float annoucePeriod = 1;
+        const float announcePeriod = 1;
 
         /// <summary>
         /// Each yield spreads setup across frames; systems and events must exist before the player

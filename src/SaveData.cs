@@ -13,10 +13,10 @@ namespace ZenroTia
         /// These strings are used as file names under persistentDataPath, so renaming one orphans
         /// existing saves.
         /// </summary>
-        const string selectedChracterIDSaveData = "selected characterID";
+        const string selectedCharacterIDSaveData = "selected characterID";
         const string isFirstPlaySaveData = "isFirstPlay";
 
-        const string unlockedSKillIDSaveData   = "UnlockedSkill";
+        const string unlockedSkillIDSaveData   = "UnlockedSkill";
         const string unlockedBuffIDSaveData    = "UnlockedBuff";
 
         const string selectedStartSkillIDSaveData = "SelectedSkill";
@@ -66,7 +66,7 @@ namespace ZenroTia
         {
             // The current field value is the fallback, so an unsaved game keeps the default ID of
             // 0.
-            selectedPlayerCharacterID = PersistenceData.LoadData<int>(selectedChracterIDSaveData,
+            selectedPlayerCharacterID = PersistenceData.LoadData<int>(selectedCharacterIDSaveData,
                 selectedPlayerCharacterID);
         }
 
@@ -78,9 +78,9 @@ namespace ZenroTia
         void LoadUnlockedSkillID()
         {
             // With no save file, only ID 0 counts as unlocked.
-            List<int> defaultSKillIDList = new List<int> { 0 };
-            unlockedSkillID = PersistenceData.LoadData<List<int>>(unlockedSKillIDSaveData,
-                defaultSKillIDList);
+            List<int> defaultSkillIDList = new List<int> { 0 };
+            unlockedSkillID = PersistenceData.LoadData<List<int>>(unlockedSkillIDSaveData,
+                defaultSkillIDList);
         }
 
         void LoadUnlockedBuffID()
@@ -180,7 +180,7 @@ namespace ZenroTia
         public void OnSelectedCharacter(int characterID)
         {
             selectedPlayerCharacterID = characterID;
-            PersistenceData.SaveData<int>(selectedChracterIDSaveData, selectedPlayerCharacterID);
+            PersistenceData.SaveData<int>(selectedCharacterIDSaveData, selectedPlayerCharacterID);
         }
 
         public void OnPlayedTutorial()
@@ -206,7 +206,7 @@ namespace ZenroTia
         {
             // Duplicates are not filtered, so unlocking the same ID twice stores it twice.
             unlockedSkillID.Add(id);
-            PersistenceData.SaveData(unlockedSKillIDSaveData, unlockedSkillID);
+            PersistenceData.SaveData(unlockedSkillIDSaveData, unlockedSkillID);
         }
 
         public void OnUnlockedBuff(int id)
@@ -233,9 +233,9 @@ namespace ZenroTia
         /// </summary>
         public static void DeleteSaveData()
         {
-            PersistenceData.DeleteFile(selectedChracterIDSaveData);
+            PersistenceData.DeleteFile(selectedCharacterIDSaveData);
             PersistenceData.DeleteFile(isFirstPlaySaveData);
-            PersistenceData.DeleteFile(unlockedSKillIDSaveData);
+            PersistenceData.DeleteFile(unlockedSkillIDSaveData);
             PersistenceData.DeleteFile(unlockedBuffIDSaveData);
             PersistenceData.DeleteFile(selectedStartSkillIDSaveData);
             PersistenceData.DeleteFile(selectedStartBuffIDSaveData);

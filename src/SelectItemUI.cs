@@ -33,7 +33,7 @@ namespace ZenroTia
 
         private const string outroAnimationName = "Outro";
         private const string introAnimationName = "Intro";
-        private const string notEnoughtGoldAnimationName = "NotEnoughGold";
+        private const string notEnoughGoldAnimationName = "NotEnoughGold";
 
         private const float animationPeriod = 0.5f;
 
@@ -158,7 +158,7 @@ namespace ZenroTia
                 return;
             }
 
-            animator.Play(notEnoughtGoldAnimationName, 0, 0);
+            animator.Play(notEnoughGoldAnimationName, 0, 0);
         }
 
         private void PlayClickSound()
