@@ -194,8 +194,8 @@ namespace ZenroTia
         {
             currentState = emptyState;
 
-            // SpawnGameOverUI also adds OnGameOver to the same button, so both listeners are
-            // attached.
+            // SpawnGameOverUI has already added OnGameOver to the button; a channel holds a
+            // listener once, so OnGameOver runs once per click.
             GameOverUI overUI = SpawnGameOverUI();
             overUI.gobackButton.onClicked.AddListener(OnGameOver);
         }

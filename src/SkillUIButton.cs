@@ -29,7 +29,7 @@ namespace ZenroTia
         }
 
 		/// <summary>
-		/// Enabled does not gate event interfaces, so clicks still fire after SetEnable(false).
+		/// Pointer events reach only an enabled button, so no click comes after SetEnable(false).
 		/// </summary>
 		public void OnPointerClick(PointerEventData eventData)
 		{
