@@ -461,8 +461,8 @@ namespace ZenroTia
                 selectBuffButton.enabled = enable;
                 // Icons are children of the select buttons and are toggled with them; both must
                 // exist, as Start creates them before the first call.
-                currentSkillIcon.gameObject.SetActive(enable);
-                currentBuffIcon.gameObject.SetActive(enable);
+                currentSkillIcon.SetActive(enable);
+                currentBuffIcon.SetActive(enable);
 
                 if (enable)
                 {

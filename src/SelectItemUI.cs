@@ -135,7 +135,7 @@ namespace ZenroTia
         {
             selectButton.gameObject.SetActive(isBought);
             buyButton.gameObject.SetActive(!isBought);
-            priceObjectRoot.gameObject.SetActive(!isBought);
+            priceObjectRoot.SetActive(!isBought);
         }
 
         public void OnClickSelectedItemButton()

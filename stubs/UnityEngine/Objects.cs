@@ -105,7 +105,6 @@ namespace UnityEngine
             }
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf => active;
 
         public bool activeInHierarchy
