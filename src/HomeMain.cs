@@ -419,8 +419,7 @@ namespace ZenroTia
 
             while (t < movePlayerPeriod)
             {
-                Vector3 pos = Vector3.Lerp(startPosition, endPosition, t / movePlayerPeriod);
-                playerTransform.position = pos;
+                playerTransform.position = Vector3.Lerp(startPosition, endPosition, t / movePlayerPeriod);
                 t += Time.deltaTime;
                 yield return null;
             }

@@ -117,8 +117,7 @@ namespace ZenroTia{
             // the warp effect.
             while(duration < transitDuration){
                 var weight = duration / transitDuration;
-                var playerPos = Vector3.Lerp(playerStartPos, playerExitPosition, weight);
-                playerTransform.position = playerPos;
+                playerTransform.position = Vector3.Lerp(playerStartPos, playerExitPosition, weight);
                 duration += Time.deltaTime;
                 yield return null;
             }
