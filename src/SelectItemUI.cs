@@ -55,11 +55,11 @@ namespace ZenroTia
             Transform parentTransform = this.transform;
             for (int i = 0; i < count; i++)
             {
-                GameObject selectItemIconPrefab = GameObject.Instantiate(Model.instance.resourcesData.itemUIButton, parentTransform);
+                GameObject itemButtonObject = GameObject.Instantiate(Model.instance.resourcesData.itemUIButton, parentTransform);
                 Vector3 axis = Quaternion.Euler(0, i * angle, 0) * offset;
-                selectItemIconPrefab.transform.position = rootPosition + axis;
+                itemButtonObject.transform.position = rootPosition + axis;
 
-                ItemUIButton itemUIButton = selectItemIconPrefab.GetComponent<ItemUIButton>();
+                ItemUIButton itemUIButton = itemButtonObject.GetComponent<ItemUIButton>();
                 itemUIButton.Init(rewardDatas[i], iconScale);
                 this.itemButtonList.Add(itemUIButton);
                 itemUIButton.onSelected.AddListener(OnClickedItemButton);
